@@ -115,14 +115,10 @@ namespace UnityEngine
         }
     }
 
+    // Nothing here turns, so only the identity is needed.
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        public static readonly Quaternion identity = new Quaternion { w = 1.0f };
+        public static readonly Quaternion identity = new Quaternion();
     }
 
     public struct Rect

@@ -13,6 +13,8 @@ public class Host
 {
     public const float frameTime = 1.0f / 30.0f;
 
+    const string usage = "? wait S | click X Y | touch F began|moved|stationary|ended|canceled X Y | key escape | screen W H | show";
+
     readonly TextWriter output;
     readonly Dictionary<int, Vector2> fingersDown = new Dictionary<int, Vector2>();
 
@@ -32,6 +34,24 @@ public class Host
             return;
         }
 
+        // A number that does not parse gets the usage line, as an unknown command does.
+        try
+        {
+            Command(words);
+        }
+        catch (Exception e) when (e is FormatException || e is OverflowException)
+        {
+            output.WriteLine(usage);
+        }
+
+        if (Application.quitRequested)
+        {
+            output.WriteLine("The game asked to quit.");
+        }
+    }
+
+    void Command(string[] words)
+    {
         switch (words[0] + "/" + words.Length)
         {
             case "wait/2":
@@ -43,6 +63,8 @@ public class Host
             case "click/3":
                 Input.mousePosition = new Vector3(Number(words[1]), Number(words[2]));
                 Input.mouseWentDown = true;
+                Frame(new List<Touch>());
+                Input.mouseWentUp = true;
                 Frame(new List<Touch>());
                 break;
             case "touch/5":
@@ -58,20 +80,16 @@ public class Host
                 Frame(new List<Touch>());
                 break;
             case "screen/3":
-                Screen.width = (int)Number(words[1]);
-                Screen.height = (int)Number(words[2]);
+                Vector2 size = new Vector2(Number(words[1]), Number(words[2]));
+                Screen.width = (int)size.x;
+                Screen.height = (int)size.y;
                 break;
             case "show/1":
                 Show();
                 break;
             default:
-                output.WriteLine("? wait S | click X Y | touch F began|moved|stationary|ended|canceled X Y | key escape | screen W H | show");
+                output.WriteLine(usage);
                 break;
-        }
-
-        if (Application.quitRequested)
-        {
-            output.WriteLine("The game asked to quit.");
         }
     }
 

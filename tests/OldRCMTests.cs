@@ -55,7 +55,7 @@ public class OldRCMTests
     void Hit()
     {
         Tap(RopeColumn());
-        host.Run("wait 0.17");
+        host.Run("wait 0.13");
     }
 
     void Miss()
@@ -142,21 +142,26 @@ public class OldRCMTests
     public void R4_AMissShowsGameOverSavesTheBestAndRestartLeadsToTheMenu()
     {
         Play();
-        Hit();
-        Hit();
-        Hit();
-        Miss();
+        int score = 0;
+        while (score < 3 || RopeColumn() == 1)
+        {
+            Hit();
+            score++;
+        }
+
+        // A miss on the middle column, under the restart button that the results draw at once:
+        // the results show on the release, then the button fires and clicks over the meow.
+        host.Run("click 540 960");
         Assert.Same(game.kittySurprised, game.kittyClimbSpriteRenderer.sprite);
         Assert.True(game.fallingStreaks.activeSelf && game.titleGameOver.activeSelf);
-        Assert.Contains(game.audioSourceSoundEffects.lastClipPlayed, game.meows);
         Assert.True(game.audioSourceLongWind.isPlaying);
-        Assert.Equal(3, PlayerPrefs.GetInt("prefBestScore", 0));
+        Assert.Equal(score, PlayerPrefs.GetInt("prefBestScore", 0));
+        Assert.Same(game.buttonClick, game.audioSourceSoundEffects.lastClipPlayed);
 
-        Press("textureRestart");
         host.Run("wait 0.1");
         Assert.True(game.title.activeSelf);
         Assert.False(game.titleGameOver.activeSelf);
-        AssertDigits(3, game.numbersPurple, game.bestScoreDigit1, game.bestScoreDigit2, game.bestScoreDigit3);
+        AssertDigits(score, game.numbersPurple, game.bestScoreDigit1, game.bestScoreDigit2, game.bestScoreDigit3);
     }
 
     [Fact]
@@ -194,10 +199,12 @@ public class OldRCMTests
         host.Run("wait 0.1");
         Assert.True(game.credits.activeSelf);
         Assert.False(game.title.activeSelf);
-        host.Run("click 540 960");
+        // The tap lands where the Play button is drawn on its release, which does not start a game.
+        host.Run("click 540 490");
         host.Run("wait 0.1");
         Assert.False(game.credits.activeSelf);
         Assert.True(game.title.activeSelf);
+        Assert.Contains("button texturePlay", GUI.drawn.Select(d => d.Key));
     }
 
     [Fact]
@@ -262,7 +269,7 @@ public class OldRCMTests
         bool capped = false;
         for (int score = 2; score <= 80; score++)
         {
-            host.Run("wait 0.17");
+            host.Run("wait 0.13");
             Tap(RopeColumn());
             // The bar after each hit is the one after the last hit, less the time since, plus the bonus.
             float bonus = 0.30f - 0.02f * (score / 20);
@@ -307,13 +314,14 @@ public class OldRCMTests
     }
 
     [Fact]
-    public void TheBestScoreIsKeptUnlessBeaten()
+    public void ALossMeowsAndKeepsTheBestScoreUnlessBeaten()
     {
         PlayerPrefs.SetInt("prefBestScore", 5);
         Play();
         Hit();
         Hit();
         Miss();
+        Assert.Contains(game.audioSourceSoundEffects.lastClipPlayed, game.meows);
         Assert.Equal(5, PlayerPrefs.GetInt("prefBestScore", 0));
         AssertDigits(5, game.numbersPurple, game.bestScoreDigit1, game.bestScoreDigit2, game.bestScoreDigit3);
     }

@@ -45,12 +45,15 @@ namespace UnityEngine
         public Vector2 deltaPosition { get; set; }
     }
 
-    // The host sets what the player does; a mouse press and a key release last one frame.
+    // The host sets what the player does; a mouse press, a mouse release and a key release each
+    // last one frame.
     public static class Input
     {
         public static Vector3 mousePosition { get; set; }
 
         public static bool mouseWentDown;
+
+        public static bool mouseWentUp;
 
         public static KeyCode keyReleased;
 
@@ -102,12 +105,22 @@ namespace UnityEngine
     {
         public static readonly List<KeyValuePair<string, Rect>> drawn = new List<KeyValuePair<string, Rect>>();
 
-        // True in the frame in which the mouse goes down inside the button.
+        // The button that the mouse went down inside, until the mouse is released.
+        internal static KeyValuePair<string, Rect>? pressed;
+
+        // True in the frame in which the mouse is released inside the button that it went down
+        // inside: the same button, drawn in the same place in both frames.
         public static bool Button(Rect position, Texture image, GUIStyle style)
         {
-            drawn.Add(new KeyValuePair<string, Rect>("button " + image.name, position));
+            KeyValuePair<string, Rect> button = new KeyValuePair<string, Rect>("button " + image.name, position);
+            drawn.Add(button);
             Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-            return Input.GetMouseButtonDown(0) && position.Contains(mouse);
+            if (Input.GetMouseButtonDown(0) && position.Contains(mouse))
+            {
+                pressed = button;
+            }
+
+            return Input.mouseWentUp && position.Contains(mouse) && pressed.Equals(button);
         }
 
         public static void Box(Rect position, string text, GUIStyle style)

@@ -34,16 +34,18 @@ namespace UnityEngine
             Screen.height = 1920;
             Input.mousePosition = Vector3.zero;
             Input.mouseWentDown = false;
+            Input.mouseWentUp = false;
             Input.keyReleased = KeyCode.None;
             Input.touches = new Touch[0];
             GUI.drawn.Clear();
+            GUI.pressed = null;
             Application.quitRequested = false;
             Application.systemLanguage = SystemLanguage.English;
         }
 
         // Start once for each behaviour before its first Update; then the clock moves on, the
-        // Invokes that are due run, and every behaviour gets Update, then OnGUI. The mouse press
-        // and the key release last one frame.
+        // Invokes that are due run, and every behaviour gets Update, then OnGUI. The mouse press,
+        // the mouse release and the key release last one frame.
         public static void Step(float deltaTime)
         {
             foreach (MonoBehaviour behaviour in behaviours.ToArray())
@@ -83,7 +85,13 @@ namespace UnityEngine
                 }
             }
 
+            if (Input.mouseWentUp)
+            {
+                GUI.pressed = null;
+            }
+
             Input.mouseWentDown = false;
+            Input.mouseWentUp = false;
             Input.keyReleased = KeyCode.None;
         }
 

@@ -395,7 +395,7 @@ public class OldRCM : MonoBehaviour {
 			
 			// update the background clouds single time to get rid of sudden jerking start
 			for (int indexCloudTransforms = 0; indexCloudTransforms < cloudTransforms.Length; indexCloudTransforms++) {
-				cloudTransforms[indexCloudTransforms].position = new Vector3(Random.Range(cloudStartX, cloudMaxX), cloudTransforms[indexCloudTransforms].position.y + Random.Range (-0.5f, 0.5f));
+				cloudTransforms[indexCloudTransforms].position = new Vector3(Random.Range(cloudStartX, cloudMaxX), Mathf.Clamp(cloudTransforms[indexCloudTransforms].position.y + Random.Range (-0.5f, 0.5f), cloudMinY, cloudMaxY));
 				cloudSpeeds[indexCloudTransforms] = Random.Range(cloudMinSpeed, cloudMaxSpeed);
 			}
 			
@@ -1232,7 +1232,8 @@ public class OldRCM : MonoBehaviour {
 			
 			if (cloudTransforms[indexCloudMovement].position.x >= cloudMaxX) {
 				
-				cloudTransforms[indexCloudMovement].position = new Vector3(cloudStartX, cloudTransforms[indexCloudMovement].position.y + Random.Range (-0.5f, 0.5f));
+				// the height stays in the clouds' own band, which falls with the sky during a game
+				cloudTransforms[indexCloudMovement].localPosition = new Vector3(cloudStartX, Mathf.Clamp(cloudTransforms[indexCloudMovement].localPosition.y + Random.Range (-0.5f, 0.5f), cloudMinY, cloudMaxY));
 				cloudSpeeds[indexCloudMovement] = Random.Range(cloudMinSpeed, cloudMaxSpeed);
 
 			}

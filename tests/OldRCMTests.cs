@@ -89,6 +89,10 @@ public class OldRCMTests
         Assert.All(game.cloudTransforms.Zip(cloudsX), pair => Assert.NotEqual(pair.Second, pair.First.position.x));
         host.Run("wait 1");
         Assert.Same(game.sitWave[0], game.spriteRendererKittyOnGround.sprite);
+
+        // Clouds that wrap round many times keep to their band of heights.
+        host.Run("wait 120");
+        Assert.All(game.cloudTransforms, cloud => Assert.InRange(cloud.position.y, 3.0f, 4.0f));
     }
 
     [Fact]

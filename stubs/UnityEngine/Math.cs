@@ -218,6 +218,11 @@ namespace UnityEngine
             return Math.Min(a, b);
         }
 
+        public static float Clamp(float value, float min, float max)
+        {
+            return value < min ? min : (value > max ? max : value);
+        }
+
         public static float Clamp01(float f)
         {
             return f < 0.0f ? 0.0f : (f > 1.0f ? 1.0f : f);
